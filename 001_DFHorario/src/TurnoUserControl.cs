@@ -359,7 +359,7 @@ namespace DFHorario
 			WK.Radar.Objetos.TurnoHorario turnoHorario = (TurnoHorario)e.ObjetoEmEdicao;
 			switch (e.Acao)
 			{
-				case WK.Windows.Forms.TipoAcaoItensEditor.SelectedRowChanged:
+				case WK.Windows.Forms.TipoAcaoItensEditor.EmEdicao:
 					inicioHorasControl.HoraValue = turnoHorario.HoraInicioFormatado;
 					antesInicioHorasControl.HoraValue = turnoHorario.AntesInicioFormatado;
 					aposInicioHorasControl.HoraValue = turnoHorario.AposInicioFormatado;
@@ -368,8 +368,8 @@ namespace DFHorario
 					aposFimHorasControl.HoraValue = turnoHorario.AposFimFormatado;
 					break;
 				// Copies the entry fields into the shift being edited, the reverse of
-				// SelectedRowChanged.
-				case WK.Windows.Forms.TipoAcaoItensEditor.LinhaEmEdicao:
+				// EmEdicao.
+				case WK.Windows.Forms.TipoAcaoItensEditor.ParaEdicao:
 					turnoHorario.HoraInicio = inicioHorasControl.HoraValue;
 					turnoHorario.AntesInicio = antesInicioHorasControl.HoraValue;
 					turnoHorario.AposInicio = aposInicioHorasControl.HoraValue;
@@ -377,8 +377,8 @@ namespace DFHorario
 					turnoHorario.AntesFim = antesFimHorasControl.HoraValue;
 					turnoHorario.AposFim = aposFimHorasControl.HoraValue;
 					break;
-				case WK.Windows.Forms.TipoAcaoItensEditor.AdicionandoItem:
-				case WK.Windows.Forms.TipoAcaoItensEditor.AlterandoItem:
+				case WK.Windows.Forms.TipoAcaoItensEditor.Inclusao:
+				case WK.Windows.Forms.TipoAcaoItensEditor.Alteracao:
 					// Runs before the checks below, so they test the adjusted shift rather than
 					// the raw field values.
 					turnoHorario.AjustaTurnoHorario();
@@ -395,7 +395,7 @@ namespace DFHorario
 
 					// Needs horarioEmEdicao, which is set only in OnMostraRegistros, so records
 					// must be shown before shifts can be added, changed or removed.
-					if (!this.horarioEmEdicao.IsAntesInicioPeriodoValido(antesInicioHorasControl.HoraValue, this.wkGrid.RowCount))
+					if (!this.horarioEmEdicao.IsAntesInicioPeriodoValido(antesInicioHorasControl.HoraValue, e.ItemIndex))
 					{
 						((BaseForm)this.DataForm).MessageBox("A tolerância anterior à data inicial está dentro de outro período.");
 						antesInicioHorasControl.Focus();
@@ -447,7 +447,7 @@ namespace DFHorario
 					// constructor does at startup.
 					this.turnoItensEditor.OnInclusao();
 					break;
-				case WK.Windows.Forms.TipoAcaoItensEditor.ItemRemovido:
+				case WK.Windows.Forms.TipoAcaoItensEditor.Exclusao:
 					this.horarioEmEdicao.RemoveTurnoHorario(e.ItemIndex);
 					this.wkGrid.DataSource = this.horarioEmEdicao.GetTurnosHorario();
 					this.wkGrid.Reload();
