@@ -1,4 +1,7 @@
 using System;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
 
 namespace WK
 {
@@ -6,11 +9,11 @@ namespace WK
 	/// A clock time or an amount of hours, in whole seconds. Amounts may pass 24 hours.
 	/// </summary>
 	[Serializable]
-	public struct Hora
+	public struct Hora : IXmlSerializable
 	{
 		public static readonly Hora MinValue = new Hora(0, 0, 0);
 
-		private readonly int segundos;
+		private int segundos;
 
 		public Hora(int horas, int minutos, int segundos)
 		{
@@ -45,6 +48,22 @@ namespace WK
 		public override int GetHashCode()
 		{
 			return segundos;
+		}
+
+		// Kept in files as its count of seconds
+		XmlSchema IXmlSerializable.GetSchema()
+		{
+			return null;
+		}
+
+		void IXmlSerializable.ReadXml(XmlReader reader)
+		{
+			segundos = reader.ReadElementContentAsInt();
+		}
+
+		void IXmlSerializable.WriteXml(XmlWriter writer)
+		{
+			writer.WriteValue(segundos);
 		}
 
 		public override string ToString()

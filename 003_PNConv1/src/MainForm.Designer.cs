@@ -1173,7 +1173,7 @@ namespace PNConv1
 				TryDeleteFile(file);
 			}
 			TryDeleteFile(localPN + @"EvFolha.xml");
-			TryDeleteFile(localPN + @"EvPonto.xml");
+			TryDeleteFile(localPN + @"evPonto.xml");
 			TryDeleteDirectory(localPN + @"Apuracao");
 			TryDeleteDirectory(localPN + @"Batidas");
 		}

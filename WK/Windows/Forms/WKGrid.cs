@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Reflection;
 using System.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid;
 
@@ -129,7 +128,7 @@ namespace WK.Windows.Forms
 					for (int c = 0; c < Columns.Count; c++)
 					{
 						GridStyleInfo style = new GridStyleInfo();
-						style.Text = Texto(itens[i], Columns[c].MappingName);
+						style.Text = string.IsNullOrEmpty(Columns[c].MappingName) ? "" : Convert.ToString(Conversao.Valor(itens[i], Columns[c].MappingName));
 						if (LoadCellStyle != null)
 							LoadCellStyle(this, new LoadCellStyleEventArgs(itens[i], Columns[c], style));
 						textos[c] = style.Text;
@@ -164,20 +163,6 @@ namespace WK.Windows.Forms
 		{
 			if (!recarregando && gridControl.Focused && gridControl.SelectedRows.Count > 0 && LinhaSelecionada != null)
 				LinhaSelecionada((int)gridControl.SelectedRows[0].Tag);
-		}
-
-		private static string Texto(object item, string mappingName)
-		{
-			if (string.IsNullOrEmpty(mappingName))
-				return "";
-			object valor = item;
-			foreach (string nome in mappingName.Split('.'))
-			{
-				if (valor == null)
-					break;
-				valor = valor.GetType().GetProperty(nome, BindingFlags.Public | BindingFlags.Instance).GetValue(valor, null);
-			}
-			return Convert.ToString(valor);
 		}
 
 		private static DataGridViewContentAlignment Alinhamento(GridHorizontalAlignment alinhamento)
