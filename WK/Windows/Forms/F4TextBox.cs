@@ -164,6 +164,7 @@ namespace WK.Windows.Forms
 			grid.DataSource = dataSource;
 			grid.Reload();
 			grid.GridControl.CellDoubleClick += delegate { Escolhe(); };
+			grid.GridControl.KeyDown += delegate(object sender, KeyEventArgs e) { e.Handled = e.KeyCode == Keys.Enter; if (e.Handled) Escolhe(); };
 			Controls.Add(grid);
 			Controls.Add(botao);
 			AcceptButton = botao;
