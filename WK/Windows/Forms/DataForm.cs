@@ -35,14 +35,10 @@ namespace WK.Windows.Forms
 		}
 
 		/// <summary>Lets every DataUserControl put its edits back into the records shown.</summary>
-		public object[] RecuperaRegistros()
+		public void RecuperaRegistros()
 		{
-			List<object> editados = new List<object>();
 			foreach (DataUserControl controle in DataUserControls(this))
 				controle.OnRecuperaRegistros(registros);
-			foreach (Registro registro in registros.Registros)
-				editados.Add(registro.Editado);
-			return editados.ToArray();
 		}
 
 		public void SetFocusIn(Control controle)
