@@ -66,9 +66,10 @@ namespace WK.Radar.Ponto.Biz
 				reps[indice] = rep;
 			else
 			{
+				ushort maior = 0;
 				foreach (Rep r in reps)
-					rep.Id = Math.Max(rep.Id, r.Id);
-				rep.Id++;
+					maior = Math.Max(maior, r.Id);
+				rep.Id = (ushort)(maior + 1);
 				reps.Add(rep);
 			}
 			RadarBaseDataService.Grava(Empresa, Arquivo, reps);
