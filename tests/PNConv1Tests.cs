@@ -236,7 +236,10 @@ namespace Tests
 			evento.Focus();
 			evento.Text = "x";
 			situacao.Focus();
-			Assert.Equal(new[] { "Evento inválido!", "O código do evento informado é inválido" }, form.Mensagens);
+			evento.Focus();
+			evento.Text = "70000";
+			situacao.Focus();
+			Assert.Equal(new[] { "Evento inválido!", "O código do evento informado é inválido", "O código do evento informado é inválido" }, form.Mensagens);
 
 			string[][] consulta = null;
 			NoDialogo<ListaForm>(lista =>
@@ -249,6 +252,12 @@ namespace Tests
 			Assert.Equal(new[] { new[] { "1", "Horas normais" }, new[] { "2", "Horas noturnas" } }, consulta);
 			Assert.Equal(1, evento.IdEvento);
 			Assert.Equal("1", evento.Text);
+
+			EventoPonto outroCodigo = new EventoPonto { Codigo = 7, Descricao = "Faltas" };
+			evento.EventoPontoBiz.Grava(ref outroCodigo);
+			evento.EventoSelecionado = outroCodigo;
+			Assert.Equal(outroCodigo.Id, evento.IdEvento);
+			Assert.Equal("7", evento.Text);
 		}
 
 		[Fact]

@@ -594,8 +594,8 @@ namespace PNConv1
 			{
 				try
 				{
-					// ushort.Parse throws FormatException for non-numeric text, caught below; a
-					// value above 65535 throws OverflowException, which is not caught here.
+					// ushort.Parse throws FormatException for non-numeric text and OverflowException
+					// for a value above 65535, both caught below.
 					EventoPonto evento = eventoPontoBiz.Existe(ushort.Parse(txt.Text));
 					e.Handled = true;
 					e.Valido = evento != null;
@@ -603,7 +603,7 @@ namespace PNConv1
 					if (!e.Valido)
 						e.ErrorMessage = "Evento inválido!";
 				}
-				catch(FormatException)
+				catch(Exception ex) when (ex is FormatException || ex is OverflowException)
 				{
 					e.Handled = true;
 					e.Valido = false;
@@ -634,10 +634,8 @@ namespace PNConv1
 			get { return this.RegistroSelecionado as EventoPonto; }
 			set 
 			{
-				// The selection is set from Codigo, while PropriedadeId names Id, so this works
-				// only where both hold the same value.
 				if (value != null)
-					this.IdRegistroSelecionado = value.Codigo;
+					this.IdRegistroSelecionado = value.Id;
 				else
 					this.IdRegistroSelecionado = 0;
 			}
