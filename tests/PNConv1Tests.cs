@@ -352,6 +352,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void DiasForaDoPeriodoNaoSaoConvertidosNemExcluidos()
+		{
+			CriaEmpresa();
+			AbreForm();
+			Periodo("01/03/2024", "03/03/2024");
+
+			Clica("converter");
+
+			Assert.Equal(new[] { "Conversão concluída com sucesso" }, form.Mensagens);
+			Assert.Empty(RadarBaseDataService.Le<List<Marcacao>>(empresa, "marcacoes.xml"));
+			Assert.Equal(new[] { "ABT", "ASt", "Apu", "C" }.Select(p => p + DataEx),
+				Directory.GetFiles(dados, "*", SearchOption.AllDirectories).Select(Path.GetFileNameWithoutExtension).Where(f => f.EndsWith(DataEx.ToString())).OrderBy(f => f, StringComparer.Ordinal));
+			Assert.False(File.Exists(dados + "PNProg.dat"));
+		}
+
+		[Fact]
 		public void CalculosComPeriodosPontoEmComumMostramOcorrenciasENadaConverte()
 		{
 			CriaEmpresa();

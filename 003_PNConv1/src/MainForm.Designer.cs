@@ -768,6 +768,7 @@ namespace PNConv1
 		private void CarregaFuncionariosSelecao(string localPN)
 		{
 			string fpath = localPN + @"PNSelFu.dat";
+			selecoes.Clear();
 			if (File.Exists(fpath))
 			{
 				using (BinaryReader readerSelFunc = new BinaryReader(File.Open(fpath, FileMode.Open, FileAccess.Read, FileShare.Read)))
@@ -1069,9 +1070,9 @@ namespace PNConv1
 					iCaract = readerApu.ReadUInt16();
 				}
 			}
-			catch (IOException)
+			catch (IOException ex)
 			{
-				return 0;
+				throw new WKBizException(String.Format("Não foi possível ler o arquivo de apuração: {0}", filePath), ex);
 			}
 
 			if ((iCaract & 0x0800) == 0x0800)	// Nulo (cartão)
@@ -1174,8 +1175,35 @@ namespace PNConv1
 			}
 			TryDeleteFile(localPN + @"EvFolha.xml");
 			TryDeleteFile(localPN + @"evPonto.xml");
-			TryDeleteDirectory(localPN + @"Apuracao");
-			TryDeleteDirectory(localPN + @"Batidas");
+			TryDeleteDiasNoPeriodo(localPN + @"Apuracao", 3);
+			TryDeleteDiasNoPeriodo(localPN + @"Batidas", 1);
+		}
+
+		/// <summary>
+		/// Exclui os arquivos de dias do período convertido (nome: prefixo e data) e os demais;
+		/// os de dias fora do período não foram convertidos e ficam, com o diretório.
+		/// </summary>
+		private void TryDeleteDiasNoPeriodo(string dirPath, int tamanhoPrefixo)
+		{
+			bool manteveDia = false;
+			foreach (string file in Directory.GetFiles(dirPath))
+			{
+				string fileName = Path.GetFileNameWithoutExtension(file);
+				ushort dataEx;
+				if (fileName.Length > tamanhoPrefixo && UInt16.TryParse(fileName.Substring(tamanhoPrefixo), out dataEx)
+					&& !DateTimeHelper.DataNoPeriodo(Conversao.DataExParaDateTime(dataEx), dataIniTextBox.Data, dataFimTextBox.Data))
+				{
+					manteveDia = true;
+				}
+				else
+				{
+					TryDeleteFile(file);
+				}
+			}
+			if (!manteveDia)
+			{
+				TryDeleteDirectory(dirPath);
+			}
 		}
 
 		private void wkGrid1_LoadCellStyle(object sender, LoadCellStyleEventArgs e)
