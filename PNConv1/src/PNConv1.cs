@@ -459,11 +459,11 @@ namespace PNConv1
 		// busca evento de sistema
 		private EventoPonto[] BuscaSistema(AbreEmpresaResult empresa)
 		{
-			object[] eventosPonto = cacheSistema[this.LocalArquivoSistema(empresa)].GetAll(typeof(EventoPonto)) as EventoPonto[];
+			EventoPonto[] eventosPonto = cacheSistema[this.LocalArquivoSistema(empresa)].GetAll(typeof(EventoPonto)) as EventoPonto[];
 			if (eventosPonto == null)
 				return new EventoPonto[0];
 			else
-				return (EventoPonto[])eventosPonto;
+				return eventosPonto;
 		}
 
 		// Grava os dados do evento ponto passado
@@ -489,8 +489,8 @@ namespace PNConv1
 		{
 			// The as cast yields null when GetAll does not return an EventoPonto array; an empty
 			// result is then returned.
-			object[]	eventosPonto		= cache[LocalArquivo(empresa)].GetAll(typeof(EventoPonto)) as EventoPonto[];
-			ArrayList	eventosPonto2		= new ArrayList();	
+			EventoPonto[]	eventosPonto		= cache[LocalArquivo(empresa)].GetAll(typeof(EventoPonto)) as EventoPonto[];
+			ArrayList	eventosFiltrados	= new ArrayList();	
 			if (eventosPonto == null)
 				return new EventoPonto[0];
 			else
@@ -502,20 +502,20 @@ namespace PNConv1
 					// Example: an event with id 30 stays in the file but is invisible here; use
 					// BuscaTodos to see it.
 					if(ev.Id <= 27 || ev.Id >= 52 || ev.Id == 39 || ev.Id == 40  )
-						eventosPonto2.Add(ev);
+						eventosFiltrados.Add(ev);
 				}
-				return (EventoPonto[])eventosPonto2.ToArray(typeof(EventoPonto));
+				return (EventoPonto[])eventosFiltrados.ToArray(typeof(EventoPonto));
 			}
 		}
 
 		// Busca TODOS os eventos ponto de empresa
 		public EventoPonto[] BuscaTodos(AbreEmpresaResult empresa)
 		{
-			object[] eventosPonto = cache[LocalArquivo(empresa)].GetAll(typeof(EventoPonto)) as EventoPonto[];
+			EventoPonto[] eventosPonto = cache[LocalArquivo(empresa)].GetAll(typeof(EventoPonto)) as EventoPonto[];
 			if (eventosPonto == null)
 				return new EventoPonto[0];
 			else
-				return (EventoPonto[])eventosPonto;
+				return eventosPonto;
 		}
 
 		// Verifica se eventoPonto com codigo passado existe
