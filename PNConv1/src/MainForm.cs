@@ -809,20 +809,20 @@ namespace PNConv1
 			return idsFunc.ToArray();
 		}
 
-		private void ConverteArquivoProgramacao(string localPN, int registros, BinaryReader readerBat)
+		private void ConverteArquivoProgramacao(string localPN, int registros, BinaryReader readerProg)
 		{
 			for (int i = 0; i < registros; i++)
 			{
-				readerBat.ReadUInt32();					// iNumPis
-				readerBat.ReadBytes(30);				// szEndFile, szPai, szMae;
-				ushort DatMarcInicio = readerBat.ReadUInt16();	// iDatMarcInicio
-				ushort DatMarcFim = readerBat.ReadUInt16();		// iDatMarcFim
-				readerBat.ReadUInt16();					// iVariavel1
-				readerBat.ReadUInt16();					// iVariavel2
-				ushort iCaract = readerBat.ReadUInt16();// iCaract
-				ushort nHorario = readerBat.ReadUInt16();// nHorario
-				readerBat.ReadUInt16();					// nComponente, NumScp
-				readerBat.ReadUInt16();					// iStart
+				readerProg.ReadUInt32();					// iNumPis
+				readerProg.ReadBytes(30);				// szEndFile, szPai, szMae;
+				ushort DatMarcInicio = readerProg.ReadUInt16();	// iDatMarcInicio
+				ushort DatMarcFim = readerProg.ReadUInt16();		// iDatMarcFim
+				readerProg.ReadUInt16();					// iVariavel1
+				readerProg.ReadUInt16();					// iVariavel2
+				ushort iCaract = readerProg.ReadUInt16();// iCaract
+				ushort nHorario = readerProg.ReadUInt16();// nHorario
+				readerProg.ReadUInt16();					// nComponente, NumScp
+				readerProg.ReadUInt16();					// iStart
 
 				if ((iCaract & 0x0001) == 1)
 				{
