@@ -12,15 +12,15 @@ namespace FPAutoImp {
 
         public string GeraArquivoEmpresaIndividual(string empresaOrigem) {
             List<string> linesEmpresa = new List<string>();
-            int idx, idx2;
+            int idx, tamanhoCodigo;
             foreach (string item in lines) {
                 idx = item.IndexOf(';');
                 if (idx >= 2) {
-                    // Assumes each line opens with a quote, so idx2 is the length of the quoted
-                    // company code; for "01";x the closing quote is at 3, giving 2.
-                    idx2 = item.IndexOf('"', 1) -1;
+                    // Assumes each line opens with a quote, so tamanhoCodigo is the length of the
+                    // quoted company code; for "01";x the closing quote is at 3, giving 2.
+                    tamanhoCodigo = item.IndexOf('"', 1) -1;
                     // The length test stops a shorter code matching as a prefix of a longer one.
-                    if (idx2 == empresaOrigem.Length && string.Compare(item, 1, empresaOrigem, 0, idx2) == 0){
+                    if (tamanhoCodigo == empresaOrigem.Length && string.Compare(item, 1, empresaOrigem, 0, tamanhoCodigo) == 0){
                         linesEmpresa.Add(item.Substring(idx + 1));
                     }
                 }
