@@ -1005,15 +1005,15 @@ namespace PNConv1
 				{
 					continue;
 				}
-				DiaApurado apuraoParaOData = this.GetApuracaoNaData(data, idFunc);
-				if (apuraoParaOData == null)
+				DiaApurado apuracaoNaData = this.GetApuracaoNaData(data, idFunc);
+				if (apuracaoNaData == null)
 				{
 					continue;
 				}
 
 				bool encontrouSituacao = false;
 				Hora horaEvento = new Hora(hora / 100, hora % 100, 0);
-				foreach (SituacaoApurada situacaoApurada in apuraoParaOData.SituacoesApuradas)
+				foreach (SituacaoApurada situacaoApurada in apuracaoNaData.SituacoesApuradas)
 				{
 					if (situacaoApurada.IdSituacao == mapa.IdSituacao)
 					{
@@ -1042,7 +1042,7 @@ namespace PNConv1
 					{
 						situacaoApurada.Horas.HorasNoturnasAjustadas = horaEvento;
 					}
-					apuraoParaOData.SituacoesApuradas.Add(situacaoApurada);
+					apuracaoNaData.SituacoesApuradas.Add(situacaoApurada);
 				}
 			}
 		}
